@@ -76,9 +76,9 @@ public class BlindBoxPanel : MonoBehaviour
 
             // All three box ad keys share one handler, which picks the odds from the current stage
             // rather than from the key.
-            BaseManager<EventManager>.Instance.AddEventListener(CmdConst.AD_Dakaimanghe_1, OnAdRes);
-            BaseManager<EventManager>.Instance.AddEventListener(CmdConst.AD_Dakaimanghe_2, OnAdRes);
-            BaseManager<EventManager>.Instance.AddEventListener(CmdConst.AD_Dakaimanghe_3, OnAdRes);
+            BaseManager<EventManager>.Instance.AddEventListener<bool>(CmdConst.AD_Dakaimanghe_1, OnAdRes);
+            BaseManager<EventManager>.Instance.AddEventListener<bool>(CmdConst.AD_Dakaimanghe_2, OnAdRes);
+            BaseManager<EventManager>.Instance.AddEventListener<bool>(CmdConst.AD_Dakaimanghe_3, OnAdRes);
         }
     }
 
@@ -471,8 +471,8 @@ public class BlindBoxPanel : MonoBehaviour
     /// </summary>
     private void OnDestroy()
     {
-        BaseManager<EventManager>.Instance.RemoveListener(CmdConst.AD_Dakaimanghe_1, OnAdRes);
-        BaseManager<EventManager>.Instance.RemoveListener(CmdConst.AD_Dakaimanghe_2, OnAdRes);
-        BaseManager<EventManager>.Instance.RemoveListener(CmdConst.AD_Dakaimanghe_3, OnAdRes);
+        BaseManager<EventManager>.Instance.RemoveListener<bool>(CmdConst.AD_Dakaimanghe_1, OnAdRes);
+        BaseManager<EventManager>.Instance.RemoveListener<bool>(CmdConst.AD_Dakaimanghe_2, OnAdRes);
+        BaseManager<EventManager>.Instance.RemoveListener<bool>(CmdConst.AD_Dakaimanghe_3, OnAdRes);
     }
 }

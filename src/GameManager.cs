@@ -34,7 +34,7 @@ public class GameManager : MonoBehaviour {
 
     //所有队伍数据
     [HideInInspector]
-    public List<Role> playerTeammates = null;//玩家队伍
+    public List<Role> playerTeammates = new List<Role>();//玩家队伍
     [HideInInspector]
     public StageInfo currentStage = null;//当前的关卡
     [HideInInspector]
@@ -420,6 +420,8 @@ public class GameManager : MonoBehaviour {
             }
         }
         GetFPS();
+        // Applies the event listeners' queued removals once a frame.
+        BaseManager<EventManager>.Instance.Update();
         // Serves a ball only mid-match after the versus panel is gone, when no ball is alive and
         // the helper is idle.
         if(playPanel.gameObject.activeSelf&& !vsPanel.gameObject.activeSelf) {
@@ -512,6 +514,7 @@ public class GameManager : MonoBehaviour {
             sr0.Close();
             if(gameStatus.VsList ==null) {
                 gameStatus.VsList = new VsInfo[10];
+                for(int i = 0; i < gameStatus.VsList.Length; i++) gameStatus.VsList[i] = new VsInfo();
                 }
 
             // The game day starts at 5:00; before 5 AM the boundary is yesterday's 5:00.
@@ -523,7 +526,8 @@ public class GameManager : MonoBehaviour {
             dateTime = new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, 5, 0, 0);
             
             // A last save before the latest 5:00 boundary means a new day: per-day counters and
-            // five task flags reset and it saves.
+            // five task flags reset. Restart in Start saves them, after the offline prize has read
+            // the last save's time.
             if(new DateTime(gameStatus.Year, gameStatus.Month, gameStatus.Day,gameStatus.Hour, gameStatus.Minute, gameStatus.Second) < dateTime) {
                 Debug.LogError("Game Reset.");
                 gameStatus.PassScenePerDay = 0;
@@ -537,7 +541,6 @@ public class GameManager : MonoBehaviour {
                 gameStatus.Tasks[2] = 1;
                 gameStatus.Tasks[3] = 1;
                 gameStatus.Tasks[4] = 1;
-                SaveGame();
                 return;
             }
         }
@@ -545,6 +548,7 @@ public class GameManager : MonoBehaviour {
             fristOnLine = true;
             gameStatus = new GameStatus();
             gameStatus.VsList = new VsInfo[10];
+            for(int i = 0; i < gameStatus.VsList.Length; i++) gameStatus.VsList[i] = new VsInfo();
             gameStatus.ChapterBuffs = new List<BuffType>();
             sceneBuffs = new List<BuffType>();
             gameStatus.ShootSpeedUpLevel = 1;

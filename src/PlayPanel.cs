@@ -31,6 +31,8 @@ public class PlayPanel : MonoBehaviour
         flag2 = transform.Find("flag2").GetComponent<Image>();
         flag1 = transform.Find("flag1").GetComponent<Image>();
         tip = transform.Find("tip");
+        GoalText = transform.Find("GoalText").GetComponent<Text>();
+        timeText = transform.Find("TimeText").GetComponent<Text>();
         dirButton = 1f;
     }
 

@@ -1,0 +1,7 @@
+public enum RoleType
+{
+    Player,
+    Opponent,
+    Teammate,
+    Model
+}
