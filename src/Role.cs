@@ -239,10 +239,11 @@ public class Role : MonoBehaviour
         float step = Mathf.Clamp(target - pos.x, -roleInfo.MoveSpeed, roleInfo.MoveSpeed);
         pos.x = Mathf.Clamp(pos.x + step, center.x + roleInfo.Field[0], center.x + roleInfo.Field[1]);
         transform.position = pos;
+        // Sends the ball back at half its speed, turned by up to 60 degrees either way.
         foreach (Ball ball in BallsInReach())
         {
-            Rigidbody rb = ball.GetComponent<Rigidbody>();
-            rb.velocity = new Vector3(-rb.velocity.x, rb.velocity.y, -rb.velocity.z);
+            Vector3 velocity = ball.GetComponent<Rigidbody>().velocity;
+            ball.SetVelocity(-velocity, velocity.magnitude / 2, kickLift, 60);
             Hit();
         }
     }

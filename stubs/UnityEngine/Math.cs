@@ -227,10 +227,11 @@ namespace UnityEngine
         public static float Cos(float f) => (float)Math.Cos(f);
     }
 
-    /// <summary>One System.Random underneath; InitState reseeds it.</summary>
+    /// <summary>One System.Random underneath, with a fixed first seed so that a run can be
+    /// repeated; InitState reseeds it.</summary>
     public static class Random
     {
-        static System.Random random = new System.Random();
+        static System.Random random = new System.Random(0);
 
         public static void InitState(int seed)
         {
