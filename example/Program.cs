@@ -91,6 +91,7 @@ public static class Scene
             .Select(c => BuffCard(c, 1, c.transform.Find("Panel").Find("Button").gameObject)).ToArray();
         buffList.close = buffList.transform.Find("Panel").Find("close").GetComponent<Button>();
         buffList.selectBuff = buffList.transform.Find("SelectBuff").gameObject;
+        buffList.selectBuff.SetActive(false);
         buffList.buffCard = Children(buffList.selectBuff.transform, "BuffCard", 3, 1).Select(c => BuffCard(c, 0, null)).ToArray();
 
         Role(new GameObject("Player"), shirts, hairs);
