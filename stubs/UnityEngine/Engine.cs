@@ -66,10 +66,7 @@ namespace UnityEngine
                 if (s.awakened && !s.started && !s.destroyed && s.enabled && s.gameObject.Live)
                 {
                     s.started = true;
-                    if (Send(s, Msg.Start) is IEnumerator routine)
-                    {
-                        StartCoroutine(s, routine);
-                    }
+                    Send(s, Msg.Start);
                 }
             }
             SendToRunning(Msg.FixedUpdate);
@@ -301,8 +298,7 @@ namespace UnityEngine
                 }
                 bool due = co.waitingOn is WaitForFixedUpdate
                     ? fixedStep
-                    : !fixedStep && co.yieldFrame < frame && now >= co.resumeAt - Slack &&
-                      !(co.waitingOn is Coroutine inner && !inner.done);
+                    : !fixedStep && co.yieldFrame < frame && now >= co.resumeAt - Slack;
                 if (due)
                 {
                     Advance(co);

@@ -18,8 +18,6 @@ namespace UnityEngine
 
         /// <summary>Kept as set; nothing else honours it.</summary>
         public static float timeScale { get; set; } = 1;
-
-        public static float time => (float)Engine.now;
     }
 
     public static class Screen
@@ -153,18 +151,6 @@ namespace UnityEngine
 
     public class Texture2D : Object
     {
-        public Texture2D()
-        {
-        }
-
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
-
-        public int width { get; }
-        public int height { get; }
     }
 
     public class TextAsset : Object
