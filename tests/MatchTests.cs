@@ -119,7 +119,7 @@ public class MatchTests
         Assert.Equal("4:0", play.Text("ResultPanel/tongji/Image/Vs/vs1/text2"));
         Assert.EndsWith("%", play.Text("ResultPanel/tongji/Image/Text2"));
         Assert.Empty(play.Saved().ChapterBuffs);
-        Assert.Equal(1, play.Saved().SceneID);
+        Assert.Equal(new[] { 2, 1 }, new[] { play.Saved().ChapterID, play.Saved().SceneID });
         play.Click("ResultPanel/tongji/Image/Button");
         Assert.Equal("小组赛 第1场", play.Text("StartPanel/board/Text"));
     }

@@ -69,6 +69,7 @@ public class PanelTests
         save.GoalNumPerDay = 5;
         save.PassScenePerDay = 1;
         save.GoalNumTotal = 10;
+        save.ChapterID = 2;
         Play play = new Play(save);
         play.Click("StartPanel/Task");
         play.Frames(1);
@@ -97,6 +98,11 @@ public class PanelTests
         play.Frames(1);
         Assert.Equal("累计进球30个", total.Find("Title").GetComponent<Text>().text);
         Assert.Equal("10/30", total.Find("Text").GetComponent<Text>().text);
+
+        Transform chapter = play.Cell(longTerm, "Title", "完成1个章节");
+        Assert.Equal("1/1", chapter.Find("Text").GetComponent<Text>().text);
+        play.Click(Commands.PathOf(chapter.Find("Button1")));
+        Assert.Equal(2, play.Status.Tasks[6]);
     }
 
     [Fact]
