@@ -243,7 +243,7 @@ public static class Commands
                     Console.WriteLine("no active button at " + arg);
                     return;
                 }
-                button.onClick.Invoke();
+                Handle(button.onClick.Invoke);
                 break;
             case "toggle":
                 Toggle toggle = null;
@@ -252,7 +252,7 @@ public static class Commands
                     Console.WriteLine("no active toggle at " + arg);
                     return;
                 }
-                toggle.isOn = !toggle.isOn;
+                Handle(() => toggle.isOn = !toggle.isOn);
                 break;
             case "axis":
                 Input.SetAxis("Horizontal", float.Parse(arg, CultureInfo.InvariantCulture));
@@ -275,6 +275,19 @@ public static class Commands
             default:
                 Console.WriteLine("unknown command: " + line);
                 break;
+        }
+    }
+
+    /// <summary>Runs a UI handler as the host does: an exception is printed and play goes on.</summary>
+    static void Handle(Action handler)
+    {
+        try
+        {
+            handler();
+        }
+        catch (Exception e)
+        {
+            Console.Error.WriteLine(e);
         }
     }
 
@@ -350,5 +363,7 @@ public static class Program
         {
             Commands.Run(line);
         }
+        // The end of input closes the app: the host sends the pause as the app leaves the screen.
+        Engine.Pause(true);
     }
 }

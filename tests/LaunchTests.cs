@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -85,6 +87,29 @@ public class LaunchTests
         play.Status.Gold = 77;
         Commands.Run("pause");
         Assert.Equal(77, play.Saved().Gold);
+    }
+
+    [Fact]
+    public void TheExamplePrintsAFailingHandlerGoesOnAndSavesWhenItsInputEnds()
+    {
+        Play play = new Play();
+        Engine.Reset();
+        BaseManager<EventManager>.Instance.Release();
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "GameStatus.json"), JsonUtility.ToJson(Play.Save(scene: 3, gold: 1650)));
+        Console.SetIn(new StringReader("frames 1\nclick Canvas/JingXiPanel/Image/Box\nclick StartPanel/UpImage/UpCard2/Button\nframes 1\n"));
+        TextWriter error0 = Console.Error;
+        StringWriter error = new StringWriter();
+        Console.SetError(error);
+        try
+        {
+            Program.Main();
+        }
+        finally
+        {
+            Console.SetError(error0);
+        }
+        Assert.Contains("NullReferenceException", error.ToString());
+        Assert.Equal(new[] { 150, 2 }, new[] { play.Saved().Gold, play.Saved().UniqueSkillLevel });
     }
 
     [Fact]
