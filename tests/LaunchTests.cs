@@ -97,18 +97,7 @@ public class LaunchTests
         BaseManager<EventManager>.Instance.Release();
         File.WriteAllText(Path.Combine(Application.persistentDataPath, "GameStatus.json"), JsonUtility.ToJson(Play.Save(scene: 3, gold: 1650)));
         Console.SetIn(new StringReader("frames 1\nclick Canvas/JingXiPanel/Image/Box\nclick StartPanel/UpImage/UpCard2/Button\nframes 1\n"));
-        TextWriter error0 = Console.Error;
-        StringWriter error = new StringWriter();
-        Console.SetError(error);
-        try
-        {
-            Program.Main();
-        }
-        finally
-        {
-            Console.SetError(error0);
-        }
-        Assert.Contains("NullReferenceException", error.ToString());
+        Assert.Contains("NullReferenceException", Play.Printed(Program.Main));
         Assert.Equal(new[] { 150, 2 }, new[] { play.Saved().Gold, play.Saved().UniqueSkillLevel });
     }
 

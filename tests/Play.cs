@@ -126,12 +126,13 @@ public class Play
         ToResult();
     }
 
-    /// <summary>What the game printed while act ran.</summary>
+    /// <summary>What the game printed, to standard output or error, while act ran.</summary>
     public static string Printed(Action act)
     {
-        TextWriter out0 = Console.Out;
+        TextWriter out0 = Console.Out, error0 = Console.Error;
         StringWriter writer = new StringWriter();
         Console.SetOut(writer);
+        Console.SetError(writer);
         try
         {
             act();
@@ -139,6 +140,7 @@ public class Play
         finally
         {
             Console.SetOut(out0);
+            Console.SetError(error0);
         }
         return writer.ToString();
     }
