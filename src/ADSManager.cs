@@ -75,7 +75,7 @@ public class ADSManager : BaseManager<ADSManager>
     }
     /// <summary>
     /// strParam is the event key: the reward result is dispatched under it, with false at once when
-    /// no ad is ready.
+    /// no ad is ready, and then a new ad is asked for.
     /// </summary>
     public void ShowRewardAd(string strParam)
     {
@@ -90,6 +90,7 @@ public class ADSManager : BaseManager<ADSManager>
                 _callBack = null;
             }
             BaseManager<EventManager>.Instance.DispatchEvent<bool>(strParam, false);
+            LoadRewardVideoAd();
             return;
         }
         _adKey = strParam;
@@ -173,7 +174,7 @@ public class RewardAdInteractionListener : IRewardAdInteractionListener
 
     public void OnRewardVerify(bool rewardVerify, int rewardAmount, string rewardName)
     {
-        _isVerify = true;
+        _isVerify = rewardVerify;
     }
 }
 

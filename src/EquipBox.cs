@@ -324,10 +324,10 @@ public class EquipBox : MonoBehaviour
             text[1].text = "说明：" + shirtInfo.Desc;
             text[2].text = shirtInfo.Source;
             text[7].text = "所属国家：" + shirtInfo.TeamName;
-            // Speed is shown scaled by 10000 and strength by 1000, rounded up. For example, a
+            // Speed is shown scaled by 10000 and strength by 1000, rounded. For example, a
             // speed of 0.0015 shows as "+15" and a strength of 0.02 as "+20".
-            text[3].text = "+" + Mathf.Ceil(shirtInfo.Speed * 10000).ToString();
-            text[4].text = "+" + Mathf.Ceil(shirtInfo.Strength * 1000).ToString();
+            text[3].text = "+" + Mathf.Round(shirtInfo.Speed * 10000).ToString();
+            text[4].text = "+" + Mathf.Round(shirtInfo.Strength * 1000).ToString();
         }
 
         selected.SetActive(true);
@@ -484,11 +484,12 @@ public class EquipBox : MonoBehaviour
 
                 manager.shirtSpeed += manager.shirtList.shirts[shirtInfo.ID].Speed;
                 manager.shirtStrength += manager.shirtList.shirts[shirtInfo.ID].Strength;
-                text[5].text = "+" + Mathf.Ceil(manager.shirtSpeed * 10000).ToString();
-                text[6].text = "+" + Mathf.Ceil(manager.shirtStrength * 1000).ToString();
+                text[5].text = "+" + Mathf.Round(manager.shirtSpeed * 10000).ToString();
+                text[6].text = "+" + Mathf.Round(manager.shirtStrength * 1000).ToString();
             }
             video.SetActive(false);
             btnSelect.gameObject.SetActive(true);
+            btnSelect.onClick.RemoveAllListeners();
             btnSelect.onClick.AddListener(PutOn);
 
         }

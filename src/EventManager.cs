@@ -26,14 +26,19 @@ public class EventManager : BaseManager<EventManager>
         }
         // Re-adding a callback that is queued for removal cancels that removal, so the next Update
         // does not drop it.
+        bool cancelled = false;
         if(m_WaitToRemoveListeners.TryGetValue(key, out List<Delegate> callbacks))
         {
-            callbacks.Remove(callback);
+            cancelled = callbacks.Remove(callback);
         }
         if(m_EventListeners.TryGetValue(key, out callbacks))
         {
-            // Duplicates are allowed; a callback added twice is called twice per dispatch.
-            callbacks.Add(callback);
+            // Duplicates are allowed; a callback added twice is called twice per dispatch. One whose
+            // removal was just cancelled is still in the list, so it is not added again.
+            if (!cancelled || !callbacks.Contains(callback))
+            {
+                callbacks.Add(callback);
+            }
         }
         else
         {

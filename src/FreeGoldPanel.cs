@@ -63,6 +63,8 @@ public class FreeGoldPanel : MonoBehaviour
     public void Show()
     {
 
+        // Show can come before Start on a panel that starts hidden, so Popup's root is found here.
+        root = transform.Find("Panel");
         gameObject.SetActive(true);
         StartCoroutine(Popup());
     }

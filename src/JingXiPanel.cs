@@ -36,7 +36,7 @@ public class JingXiPanel : MonoBehaviour
         {
             if(id != -1)
             {
-                if(id > 2000)
+                if(id >= 2000)
                 {
                     // 2 means owned; the check keeps the tip from repeating.
                     if (manager.gameStatus.Balls[id - 2000] < 2)
@@ -45,7 +45,7 @@ public class JingXiPanel : MonoBehaviour
                         manager.SetTip("恭喜获得【 " + manager.ballList.balls[id - 2000].Name + "】");
                     }
                 }
-                else if(id > 1000)
+                else if(id >= 1000)
                 {
                     if (manager.gameStatus.Hairs[id - 1000] < 2)
                     {
@@ -65,7 +65,7 @@ public class JingXiPanel : MonoBehaviour
         gameObject.SetActive(false);
         if (id != -1)
         {
-            if (id > 2000)
+            if (id >= 2000)
             {
                 if(manager.gameStatus.Balls[id - 2000] == 0)
                 {
@@ -74,7 +74,7 @@ public class JingXiPanel : MonoBehaviour
                 }
                 
             }
-            else if (id > 1000)
+            else if (id >= 1000)
             {
                 if (manager.gameStatus.Hairs[id - 1000] == 0)
                 {

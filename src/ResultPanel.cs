@@ -163,10 +163,11 @@ public class ResultPanel : MonoBehaviour
             }
 
             //construct current buff map
-            for (int i = 0; i < manager.gameStatus.ChapterBuffs.Count; i++)
+            for (int i = 0; i < manager.gameStatus.ChapterBuffs.Count - 1; i++)
             {
                 // Each buff already taken this chapter uses up one of its rarity allowance
-                // (BuffParam2). A buff whose count reaches zero or below is no longer offered.
+                // (BuffParam2). A buff whose count reaches zero or below is no longer offered. The
+                // last entry is the placeholder for the cards being re-rolled, so it is not counted.
                 // ChapterBuffs values must be valid indexes into buffList.
                 tmp_buffPool[(int)manager.gameStatus.ChapterBuffs[i]]--;
             }

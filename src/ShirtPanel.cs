@@ -145,8 +145,8 @@ public class ShirtPanel : MonoBehaviour
         toggle3.isOn = false;
         // Speed is scaled by 10000 and strength by 1000 for display, e.g. a speed total of 0.0123
         // shows "+123".
-        text[5].text = "+" + Mathf.Ceil(manager.shirtSpeed * 10000);
-        text[6].text = "+" + Mathf.Ceil(manager.shirtStrength * 1000);
+        text[5].text = "+" + Mathf.Round(manager.shirtSpeed * 10000);
+        text[6].text = "+" + Mathf.Round(manager.shirtStrength * 1000);
         gameObject.SetActive(true);
         Tab(true, 0);
     }

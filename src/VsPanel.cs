@@ -43,6 +43,8 @@ public class VsPanel : MonoBehaviour
     public void Show(string name1, string name2, int goal, string des)
     {
         Init();
+        // A fade from an earlier Close would otherwise go on to hide this announcement.
+        StopAllCoroutines();
         gameObject.SetActive(true);
         // Resets the backdrop alpha to 0.7 because DelayClose fades it toward zero.
         transform.GetComponent<Image>().color = new Color(transform.GetComponent<Image>().color.r, transform.GetComponent<Image>().color.g, transform.GetComponent<Image>().color.b, 0.7f);

@@ -217,6 +217,18 @@ public class PanelTests
         play = new Play(Play.Save(scene: 7));
         play.Click("Canvas/JingXiPanel/Image/CloseButton");
         Assert.Equal(1, play.Saved().Hairs[2]);
+
+        GameStatus first = Play.Save();
+        first.Balls = new List<int> { 0, 3, 0, 0, 0 };
+        first.Hairs = new List<int> { 0, 3, 0, 0, 0 };
+        play = new Play(first);
+        JingXiPanel panel = play.Get<JingXiPanel>("Canvas/JingXiPanel");
+        panel.Show(2000);
+        play.Click("Canvas/JingXiPanel/Image/Button1");
+        Assert.Equal(2, play.Saved().Balls[0]);
+        panel.Show(1000);
+        play.Click("Canvas/JingXiPanel/Image/Button1");
+        Assert.Equal(2, play.Saved().Hairs[0]);
     }
 
     [Fact]

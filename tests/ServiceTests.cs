@@ -29,6 +29,17 @@ public class ServiceTests
         ads.ShowRewardAd("AD_Test", b => results.Add("callback " + b));
         Assert.Equal(new List<string> { "callback False", "AD_Test False" }, results);
         Assert.Equal(1, play.Status.VideoNumPerDay);
+
+        results.Clear();
+        ads.ShowRewardAd("AD_Test", b => results.Add("callback " + b));
+        Assert.Equal(new List<string> { "callback True", "AD_Test True" }, results);
+
+        results.Clear();
+        RewardAdInteractionListener unverified = new RewardAdInteractionListener();
+        unverified.OnRewardVerify(false, 0, "");
+        unverified.OnAdClose();
+        Assert.Equal(new List<string> { "AD_Test False" }, results);
+        Assert.Equal(2, play.Status.VideoNumPerDay);
     }
 
     [Fact]
@@ -52,7 +63,7 @@ public class ServiceTests
         events.DispatchEvent("k", 2);
         play.Frames(1);
         events.DispatchEvent("k", 3);
-        Assert.Equal(new List<string> { "b1", "a1", "b2", "b2", "a2", "b3", "b3" }, calls);
+        Assert.Equal(new List<string> { "b1", "a1", "b2", "a2", "b3" }, calls);
     }
 
     [Fact]

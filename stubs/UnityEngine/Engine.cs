@@ -224,6 +224,11 @@ namespace UnityEngine
             }
         }
 
+        internal static void StopCoroutines(MonoBehaviour owner)
+        {
+            coroutines.ForEach(c => c.done |= c.owner == owner);
+        }
+
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine is null)

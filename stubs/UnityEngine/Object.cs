@@ -222,6 +222,8 @@ namespace UnityEngine
         /// <summary>Runs the first step at once, the rest as its yields come due.</summary>
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 
+        public void StopAllCoroutines() => Engine.StopCoroutines(this);
+
         /// <summary>Calls the method with this name, public or not, time seconds from now.</summary>
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
     }
