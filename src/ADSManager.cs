@@ -35,8 +35,8 @@ public class ADSManager : BaseManager<ADSManager>
     {
         // Load results come back through the event hub instead of directly from the listener, so
         // the ad reference is set on the manager.
-        BaseManager<EventManager>.Instance.AddEventListener<bool, RewardVideoAd>("RewardVideoLoad", OnLoadRewardAd);
-        BaseManager<EventManager>.Instance.AddEventListener<bool>("AdClose", OnCloseAd);
+        EventManager.Instance.AddEventListener<bool, RewardVideoAd>("RewardVideoLoad", OnLoadRewardAd);
+        EventManager.Instance.AddEventListener<bool>("AdClose", OnCloseAd);
         // The first ad load starts from the init callback, so nothing is requested before the SDK
         // is initialized.
         Pangle.InitializeSDK(callbackmethod);
@@ -48,7 +48,7 @@ public class ADSManager : BaseManager<ADSManager>
     {
         Debug.Log("```````初始化广告模块``````" + success + "-----" + message);
 
-        BaseManager<ADSManager>.Instance.LoadRewardVideoAd();
+        ADSManager.Instance.LoadRewardVideoAd();
     }
 
     public void SetGameManager(GameManager mgr)
@@ -89,7 +89,7 @@ public class ADSManager : BaseManager<ADSManager>
                 _callBack?.Invoke(false);
                 _callBack = null;
             }
-            BaseManager<EventManager>.Instance.DispatchEvent<bool>(strParam, false);
+            EventManager.Instance.DispatchEvent<bool>(strParam, false);
             LoadRewardVideoAd();
             return;
         }
@@ -131,7 +131,7 @@ public class ADSManager : BaseManager<ADSManager>
         }
         // Uses the key saved at show time, so the result reaches the listener that asked for this
         // ad.
-        BaseManager<EventManager>.Instance.DispatchEvent<bool>(_adKey, isVerify);
+        EventManager.Instance.DispatchEvent<bool>(_adKey, isVerify);
         // 创建新的激励视频
         LoadRewardVideoAd();
         if (isVerify)
@@ -160,7 +160,7 @@ public class RewardAdInteractionListener : IRewardAdInteractionListener
     /// </summary>
     public void OnAdClose()
     {
-        BaseManager<EventManager>.Instance.DispatchEvent<bool>("AdClose", _isVerify);
+        EventManager.Instance.DispatchEvent<bool>("AdClose", _isVerify);
     }
 
     public void OnVideoComplete()
@@ -183,13 +183,13 @@ public class RewardVideoAdListener : IRewardVideoAdListener
     public void OnError(int code, string message)
     {
         Debug.LogErrorFormat("激励视频加载错误：[{0}] {1}", code, message);
-        BaseManager<EventManager>.Instance.DispatchEvent<bool, RewardVideoAd>("RewardVideoLoad", false, null);
+        EventManager.Instance.DispatchEvent<bool, RewardVideoAd>("RewardVideoLoad", false, null);
     }
 
     public void OnRewardVideoAdLoad(RewardVideoAd ad)
     {
         ad.SetRewardAdInteractionListener(new RewardAdInteractionListener());
-        BaseManager<EventManager>.Instance.DispatchEvent<bool, RewardVideoAd>("RewardVideoLoad", true, ad);
+        EventManager.Instance.DispatchEvent<bool, RewardVideoAd>("RewardVideoLoad", true, ad);
     }
 
     public void OnRewardVideoCached()

@@ -76,9 +76,9 @@ public class BlindBoxPanel : MonoBehaviour
 
             // All three box ad keys share one handler, which picks the odds from the current stage
             // rather than from the key.
-            BaseManager<EventManager>.Instance.AddEventListener<bool>(CmdConst.AD_Dakaimanghe_1, OnAdRes);
-            BaseManager<EventManager>.Instance.AddEventListener<bool>(CmdConst.AD_Dakaimanghe_2, OnAdRes);
-            BaseManager<EventManager>.Instance.AddEventListener<bool>(CmdConst.AD_Dakaimanghe_3, OnAdRes);
+            EventManager.Instance.AddEventListener<bool>(CmdConst.AD_Dakaimanghe_1, OnAdRes);
+            EventManager.Instance.AddEventListener<bool>(CmdConst.AD_Dakaimanghe_2, OnAdRes);
+            EventManager.Instance.AddEventListener<bool>(CmdConst.AD_Dakaimanghe_3, OnAdRes);
         }
     }
 
@@ -166,7 +166,7 @@ public class BlindBoxPanel : MonoBehaviour
 
     void Advertising()
     {
-        BaseManager<ADSManager>.Instance.ShowRewardAd(CmdConst.AD_Jindu, OnAdvertising);
+        ADSManager.Instance.ShowRewardAd(CmdConst.AD_Jindu, OnAdvertising);
     }
 
     /// <summary>
@@ -471,8 +471,8 @@ public class BlindBoxPanel : MonoBehaviour
     /// </summary>
     private void OnDestroy()
     {
-        BaseManager<EventManager>.Instance.RemoveListener<bool>(CmdConst.AD_Dakaimanghe_1, OnAdRes);
-        BaseManager<EventManager>.Instance.RemoveListener<bool>(CmdConst.AD_Dakaimanghe_2, OnAdRes);
-        BaseManager<EventManager>.Instance.RemoveListener<bool>(CmdConst.AD_Dakaimanghe_3, OnAdRes);
+        EventManager.Instance.RemoveListener<bool>(CmdConst.AD_Dakaimanghe_1, OnAdRes);
+        EventManager.Instance.RemoveListener<bool>(CmdConst.AD_Dakaimanghe_2, OnAdRes);
+        EventManager.Instance.RemoveListener<bool>(CmdConst.AD_Dakaimanghe_3, OnAdRes);
     }
 }

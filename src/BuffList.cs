@@ -126,7 +126,7 @@ public class BuffList : MonoBehaviour
                 n = (n + 1) % buffs.Length;
             }
 
-            BaseManager<ADSManager>.Instance.ShowRewardAd(CmdConst.AD_BuffReRoll, OnAdRes);
+            ADSManager.Instance.ShowRewardAd(CmdConst.AD_BuffReRoll, OnAdRes);
         }
     }    
 

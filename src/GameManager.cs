@@ -159,7 +159,7 @@ public class GameManager : MonoBehaviour {
 
         init = true;
         // Registered last so the ads manager only ever sees a fully initialised manager.
-        BaseManager<ADSManager>.Instance.SetGameManager(this);
+        ADSManager.Instance.SetGameManager(this);
 
     }
     /// <summary>
@@ -170,10 +170,10 @@ public class GameManager : MonoBehaviour {
         
         
         #region 聚合SDK
-        BaseManager<AppLogManager>.Instance.Init();
-        BaseManager<ADSManager>.Instance.Init();
+        AppLogManager.Instance.Init();
+        ADSManager.Instance.Init();
         #endregion
-        BaseManager<AppLogManager>.Instance.BILogin();
+        AppLogManager.Instance.BILogin();
 
 
         shirtSpeed = 0;
@@ -298,7 +298,7 @@ public class GameManager : MonoBehaviour {
         killNumber = 0;
         startPanel.Close();
         resultPanel.Show(false);
-        BaseManager<AppLogManager>.Instance.BILevelup(currentStage.Team);
+        AppLogManager.Instance.BILevelup(currentStage.Team);
 
     }
     /// <summary>
@@ -421,7 +421,7 @@ public class GameManager : MonoBehaviour {
         }
         GetFPS();
         // Applies the event listeners' queued removals once a frame.
-        BaseManager<EventManager>.Instance.Update();
+        EventManager.Instance.Update();
         // Serves a ball only mid-match after the versus panel is gone, when no ball is alive and
         // the helper is idle.
         if(playPanel.gameObject.activeSelf&& !vsPanel.gameObject.activeSelf) {

@@ -101,7 +101,7 @@ public class UpCard : MonoBehaviour
                 // taken.
                 if (manager.gameStatus.Gold + 1000 >= manager.growthList.growth[manager.gameStatus.ShootSpeedUpLevel - 1].ShootSpeedUpCost)
                 {
-                    BaseManager<ADSManager>.Instance.ShowRewardAd(_adKey, OnAdRrsult);
+                    ADSManager.Instance.ShowRewardAd(_adKey, OnAdRrsult);
                 }
                 else
                 {
@@ -123,7 +123,7 @@ public class UpCard : MonoBehaviour
             {
                 if (manager.gameStatus.Gold + 1000 >= manager.growthList.growth[manager.gameStatus.MoveSpeedUpLevel - 1].MoveSpeedUpCost)
                 {
-                    BaseManager<ADSManager>.Instance.ShowRewardAd(_adKey, OnAdRrsult);
+                    ADSManager.Instance.ShowRewardAd(_adKey, OnAdRrsult);
                 }
                 else
                 {
@@ -151,7 +151,7 @@ public class UpCard : MonoBehaviour
             {
                 if (manager.gameStatus.Gold + 1000 >= manager.growthList.growth[manager.gameStatus.UniqueSkillLevel - 1].UniqueSkillCost)
                 {
-                    BaseManager<ADSManager>.Instance.ShowRewardAd(_adKey, OnAdRrsult);
+                    ADSManager.Instance.ShowRewardAd(_adKey, OnAdRrsult);
                 }
                 else
                 {

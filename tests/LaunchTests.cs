@@ -94,7 +94,7 @@ public class LaunchTests
     {
         Play play = new Play();
         Engine.Reset();
-        BaseManager<EventManager>.Instance.Release();
+        EventManager.Instance.Release();
         File.WriteAllText(Path.Combine(Application.persistentDataPath, "GameStatus.json"), JsonUtility.ToJson(Play.Save(scene: 3, gold: 1650)));
         Console.SetIn(new StringReader("frames 1\nclick Canvas/JingXiPanel/Image/Box\nclick StartPanel/UpImage/UpCard2/Button\nframes 1\n"));
         Assert.Contains("NullReferenceException", Play.Printed(Program.Main));

@@ -22,7 +22,7 @@ public class Play
         folder = Directory.CreateTempSubdirectory("game").FullName;
         Application.persistentDataPath = folder;
         Engine.Reset();
-        BaseManager<EventManager>.Instance.Release();
+        EventManager.Instance.Release();
         UnityEngine.Random.InitState(0);
         Input.SetAxis("Horizontal", 0);
         if (save != null)

@@ -12,11 +12,11 @@ public class ServiceTests
     public void AdsShowTheLoadedVideoGiveTheResultToCallerAndKeyCountViewsAndLoadTheNext()
     {
         Play play = new Play(Play.Save());
-        ADSManager ads = BaseManager<ADSManager>.Instance;
+        ADSManager ads = ADSManager.Instance;
         RewardVideoAd first = ads.rewardVideoAd;
         Assert.NotNull(first);
         List<string> results = new List<string>();
-        BaseManager<EventManager>.Instance.AddEventListener<bool>("AD_Test", (key, b) => results.Add(key + " " + b));
+        EventManager.Instance.AddEventListener<bool>("AD_Test", (key, b) => results.Add(key + " " + b));
 
         ads.ShowRewardAd("AD_Test", b => results.Add("callback " + b));
         Assert.Equal(new List<string> { "callback True", "AD_Test True" }, results);
@@ -46,7 +46,7 @@ public class ServiceTests
     public void EventsDispatchLastAddedFirstSkipOtherSignaturesAndRemoveAtTheFrame()
     {
         Play play = new Play(Play.Save());
-        EventManager events = BaseManager<EventManager>.Instance;
+        EventManager events = EventManager.Instance;
         List<string> calls = new List<string>();
         Action<string, int> a = (key, n) => calls.Add("a" + n);
         Action<string, int> b = (key, n) => calls.Add("b" + n);
