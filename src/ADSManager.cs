@@ -35,8 +35,8 @@ public class ADSManager : BaseManager<ADSManager>
     {
         // Load results come back through the event hub instead of directly from the listener, so
         // the ad reference is set on the manager.
-        EventManager.Instance.AddEventListener<bool, RewardVideoAd>("RewardVideoLoad", OnLoadRewardAd);
-        EventManager.Instance.AddEventListener<bool>("AdClose", OnCloseAd);
+        EventManager.Instance.AddEventListener<bool, RewardVideoAd>(CmdConst.RewardVideoLoad, OnLoadRewardAd);
+        EventManager.Instance.AddEventListener<bool>(CmdConst.AdClose, OnCloseAd);
         // The first ad load starts from the init callback, so nothing is requested before the SDK
         // is initialized.
         Pangle.InitializeSDK(callbackmethod);
@@ -160,7 +160,7 @@ public class RewardAdInteractionListener : IRewardAdInteractionListener
     /// </summary>
     public void OnAdClose()
     {
-        EventManager.Instance.DispatchEvent<bool>("AdClose", _isVerify);
+        EventManager.Instance.DispatchEvent<bool>(CmdConst.AdClose, _isVerify);
     }
 
     public void OnVideoComplete()
@@ -183,13 +183,13 @@ public class RewardVideoAdListener : IRewardVideoAdListener
     public void OnError(int code, string message)
     {
         Debug.LogErrorFormat("激励视频加载错误：[{0}] {1}", code, message);
-        EventManager.Instance.DispatchEvent<bool, RewardVideoAd>("RewardVideoLoad", false, null);
+        EventManager.Instance.DispatchEvent<bool, RewardVideoAd>(CmdConst.RewardVideoLoad, false, null);
     }
 
     public void OnRewardVideoAdLoad(RewardVideoAd ad)
     {
         ad.SetRewardAdInteractionListener(new RewardAdInteractionListener());
-        EventManager.Instance.DispatchEvent<bool, RewardVideoAd>("RewardVideoLoad", true, ad);
+        EventManager.Instance.DispatchEvent<bool, RewardVideoAd>(CmdConst.RewardVideoLoad, true, ad);
     }
 
     public void OnRewardVideoCached()

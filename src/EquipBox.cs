@@ -454,7 +454,7 @@ public class EquipBox : MonoBehaviour
     /// </summary>
     void Advertising()
     {
-        ADSManager.Instance.ShowRewardAd("AD_Jiesuozhuangban", OnAdRes);
+        ADSManager.Instance.ShowRewardAd(CmdConst.AD_Jiesuozhuangban, OnAdRes);
     }
     /// <summary>
     /// On success the item becomes unlocked but not worn, with state 2. Unlocking a shirt also adds

@@ -24,7 +24,7 @@ public class FreeGoldPanel : MonoBehaviour
     }
     public void Advertising()
     {
-        ADSManager.Instance.ShowRewardAd("AD_Mianfeijinbi", OnAdRes);
+        ADSManager.Instance.ShowRewardAd(CmdConst.AD_Mianfeijinbi, OnAdRes);
 
     }
     IEnumerator Popup()

@@ -27,7 +27,7 @@ public class JingXiPanel : MonoBehaviour
 
     void Advertising()
     {
-        ADSManager.Instance.ShowRewardAd("AD_JingXi", Unlock);
+        ADSManager.Instance.ShowRewardAd(CmdConst.AD_JingXi, Unlock);
     }
 
     void Unlock(bool b)

@@ -36,7 +36,7 @@ public class OfflinePrizePanel : MonoBehaviour
 
     private void Advertising()
     {
-        ADSManager.Instance.ShowRewardAd("AD_Lixianjiangli", OnAdRes);
+        ADSManager.Instance.ShowRewardAd(CmdConst.AD_Lixianjiangli, OnAdRes);
     }
 
     /// <summary>

@@ -139,13 +139,13 @@ public class ResultPanel : MonoBehaviour
     // 补充补时
     void BushiButton()
     {
-        ADSManager.Instance.ShowRewardAd("AD_Fuhuo", OnFuhuo);
+        ADSManager.Instance.ShowRewardAd(CmdConst.AD_Fuhuo, OnFuhuo);
     }
 
     // buff三选一，观看广告可以重选
     private void ReselectBuff()
     {
-        ADSManager.Instance.ShowRewardAd("AD_ReselectBuff", OnReselectBuff);
+        ADSManager.Instance.ShowRewardAd(CmdConst.AD_ReselectBuff, OnReselectBuff);
     }
     void OnReselectBuff(bool bRes)
     {
@@ -369,7 +369,7 @@ public class ResultPanel : MonoBehaviour
     void Prize5()
     {
         // 看广告
-        ADSManager.Instance.ShowRewardAd("AD_Jiesuan5", OnPrize5);
+        ADSManager.Instance.ShowRewardAd(CmdConst.AD_Jiesuan5, OnPrize5);
     }
 
     public void OnPrize5(bool bRes)
@@ -559,7 +559,7 @@ public class ResultPanel : MonoBehaviour
     // 进度条奖励按钮1
     void PrizeButton1()
     {
-        ADSManager.Instance.ShowRewardAd("AD_Jindu", OnPrizeButton1);
+        ADSManager.Instance.ShowRewardAd(CmdConst.AD_Jindu, OnPrizeButton1);
     }
 
     void OnPrizeButton1(bool bRes)

@@ -59,17 +59,17 @@ public class UpCard : MonoBehaviour
     /// </summary>
     private string GetAdKeyWithType()
     {
-        string adKey = "AD_LiLiang";
+        string adKey = CmdConst.AD_LiLiang;
         switch (type)
         {
             case 0:
-                adKey = "AD_LiLiang";
+                adKey = CmdConst.AD_LiLiang;
                 break;
             case 1:
-                adKey = "AD_SuDu";
+                adKey = CmdConst.AD_SuDu;
                 break;
             case 2:
-                adKey = "AD_DaZhao";
+                adKey = CmdConst.AD_DaZhao;
                 break;
         }
         return adKey;
