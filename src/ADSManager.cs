@@ -86,7 +86,7 @@ public class ADSManager : BaseManager<ADSManager>
             // exactly once.
             if (_callBack != null)
             {
-                _callBack?.Invoke(false);
+                _callBack.Invoke(false);
                 _callBack = null;
             }
             EventManager.Instance.DispatchEvent<bool>(strParam, false);
@@ -126,7 +126,7 @@ public class ADSManager : BaseManager<ADSManager>
         }
         if (_callBack != null)
         {
-            _callBack?.Invoke(isVerify);
+            _callBack.Invoke(isVerify);
             _callBack = null;
         }
         // Uses the key saved at show time, so the result reaches the listener that asked for this

@@ -49,7 +49,7 @@ public class BlindBoxPanel : MonoBehaviour
         {
             // Button1 equips, Button2 and Button3 close; RandShirt toggles these three by index.
             btn = new GameObject[3];
-            mote.gameObject.SetActive(false);
+            mote.SetActive(false);
 
             freeGoldPanel = GameObject.Find("Canvas").transform.Find("FreeGoldPanel").GetComponent<FreeGoldPanel>();
 
@@ -98,7 +98,7 @@ public class BlindBoxPanel : MonoBehaviour
     void Close1()
     {
         panel[2].SetActive(false);
-        mote.gameObject.SetActive(false);
+        mote.SetActive(false);
         if(stage < 3 && shirt.Quality != 2)
         {
             stage++;
@@ -130,7 +130,7 @@ public class BlindBoxPanel : MonoBehaviour
         manager.player.ChangePlayerShirt(shirt.ID);
         
         panel[2].SetActive(false);
-        mote.gameObject.SetActive(false);
+        mote.SetActive(false);
         // Same tier-advance rule as Close1.
         if(stage < 3 && shirt.Quality != 2)
         {
@@ -351,7 +351,7 @@ public class BlindBoxPanel : MonoBehaviour
         info.Shirt = shirt.ID;
         // Shows the won outfit on the preview model before the reveal panel appears.
         role.Init(info, RoleType.Model);
-        mote.gameObject.SetActive(true);
+        mote.SetActive(true);
         manager.SaveGame();
         StartCoroutine(DelayShow());
     }

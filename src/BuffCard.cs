@@ -37,7 +37,7 @@ public class BuffCard : MonoBehaviour
         if(mode == 0)
         {
             GetComponent<Button>().enabled = true;
-            reselect.gameObject.SetActive(false);
+            reselect.SetActive(false);
         }
         else
         {
@@ -69,7 +69,7 @@ public class BuffCard : MonoBehaviour
             if(mode == 0)
             {
                 GetComponent<Button>().enabled = true;
-                reselect.gameObject.SetActive(false);
+                reselect.SetActive(false);
             }
             else
             {

@@ -94,7 +94,7 @@ public class BuffList : MonoBehaviour
             }
             // Each pick starts at a random slot and scans forward cyclically for an allowed
             // ability; if none qualifies, that card keeps its previous ability.
-            int n = (int)(UnityEngine.Random.value * 100) % buffs.Length;
+            int n = (int)(Random.value * 100) % buffs.Length;
             for(int i = 0; i < buffs.Length; ++i)
             {
                 if(buffs[n] > 0 && useBuffs[n] > 0)
@@ -104,7 +104,7 @@ public class BuffList : MonoBehaviour
                 }
                 n = (n + 1) % buffs.Length;
             }
-            n = (int)(UnityEngine.Random.value * 200) % buffs.Length;
+            n = (int)(Random.value * 200) % buffs.Length;
             for(int i = 0; i < buffs.Length; ++i)
             {
                 // Excludes the first card's ability so the offers differ.
@@ -115,7 +115,7 @@ public class BuffList : MonoBehaviour
                 }
                 n = (n + 1) % buffs.Length;
             }
-            n = (int)(UnityEngine.Random.value * 300) % buffs.Length;
+            n = (int)(Random.value * 300) % buffs.Length;
             for(int i = 0; i < buffs.Length; ++i)
             {
                 if(buffs[n] > 0 && n != (int)buffCard[0].type && n!= (int)buffCard[1].type && useBuffs[n] > 0)
@@ -181,7 +181,7 @@ public class BuffList : MonoBehaviour
     {
         for(int i = 0; i < 10; ++i)
         {
-            root.localScale = new Vector3(1, 1, 1) * (float)i / 10;
+            root.localScale = new Vector3(1, 1, 1) * i / 10;
             yield return new WaitForSeconds(0.02f);
         }
         root.localScale = new Vector3(1, 1, 1);

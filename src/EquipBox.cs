@@ -53,8 +53,7 @@ public class EquipBox : MonoBehaviour
         mode = 0;
         equip = q;
 
-        int state = 0;
-        state = manager.gameStatus.Balls[equip.ID - 2000];
+        int state = manager.gameStatus.Balls[equip.ID - 2000];
 
         icon.sprite = ballIcon[equip.ID - 2000];
         // With no select button the cell only displays. equip is cleared so Update stops
@@ -127,8 +126,7 @@ public class EquipBox : MonoBehaviour
         btnSelect = btn;
         mode = 1;
 
-        int state = 0;
-        state = manager.gameStatus.Hairs[equip.ID - 1000];
+        int state = manager.gameStatus.Hairs[equip.ID - 1000];
 
         if (btn == null)
         {
@@ -196,8 +194,7 @@ public class EquipBox : MonoBehaviour
         shirtInfo = q;
 
         icon.sprite = shirtIcon[shirtInfo.ID];
-        int state = 0;
-        state = manager.gameStatus.Shirts[shirtInfo.ID];
+        int state = manager.gameStatus.Shirts[shirtInfo.ID];
         star.SetActive(true);
         // Quality picks one of three background frames. A value outside 0–2 leaves the frames as
         // they were.
@@ -405,7 +402,6 @@ public class EquipBox : MonoBehaviour
     {
         if(mode == 0)
         {
-            Transform content = transform.parent;
             for (int i = 0; i < manager.gameStatus.Balls.Count; i++)
             {
                 if(manager.gameStatus.Balls[i] == 3)

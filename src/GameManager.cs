@@ -317,7 +317,7 @@ public class GameManager : MonoBehaviour {
         playPanel.Play();
 
         // The versus panel stays for 3 seconds; buffs only start after it closes.
-        yield return new WaitForSeconds(1 + 2);
+        yield return new WaitForSeconds(3);
 
         vsPanel.Close();
 
@@ -356,8 +356,7 @@ public class GameManager : MonoBehaviour {
         }
         // Running counter used only to give each ball a unique name.
         i++;
-        GameObject tempObj;
-        tempObj = Instantiate(Resources.Load<GameObject>("Ball"));
+        GameObject tempObj = Instantiate(Resources.Load<GameObject>("Ball"));
         tempObj.transform.parent = balls.transform;
         tempObj.transform.position = pos;
         // Ball size follows the player's bigBall property on all three axes.

@@ -74,7 +74,7 @@ public class Helper : MonoBehaviour {
     void Shoot() {
 
         if (ball) {
-            ball.GetComponent<Ball>().SetVelocity(manager.player.transform.position-ball.transform.position, 15, 3, 0);
+            ball.SetVelocity(manager.player.transform.position-ball.transform.position, 15, 3, 0);
 
         }
     }

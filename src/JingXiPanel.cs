@@ -124,7 +124,7 @@ public class JingXiPanel : MonoBehaviour
         // loop sets the final 1.
         for (int i = 0; i < 10; i++)
         {
-            root.localScale = new Vector3(1, 1, 1) * (float)i / 10;
+            root.localScale = new Vector3(1, 1, 1) * i / 10;
             yield return new WaitForSeconds(0.02f);
         }
         root.localScale = new Vector3(1, 1, 1);

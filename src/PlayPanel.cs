@@ -53,7 +53,7 @@ public class PlayPanel : MonoBehaviour
                 playerTeam.text = manager.player.roleInfo.Team;
             }
         }
-        Vector3 pos = transform.Find("Fire").transform.position;
+        Vector3 pos = transform.Find("Fire").position;
         pos = (Camera.main.transform.position + pos) / 2;
         uniqueSkillShine.transform.position = pos;
         uniqueSkillShine.SetActive(false);

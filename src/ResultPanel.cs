@@ -500,7 +500,7 @@ public class ResultPanel : MonoBehaviour
             // The rating is random, an integer from 85 to 98 because Range excludes the upper
             // bound. Above 95 shows Image3 and Image4, 91 to 95 shows Image2, and anything lower
             // shows Image1.
-            int level = UnityEngine.Random.Range(85, 99);
+            int level = Random.Range(85, 99);
             if(level > 95)
             {
                 tongji.transform.Find("Image").Find("Image1").gameObject.SetActive(false);
@@ -645,8 +645,7 @@ public class ResultPanel : MonoBehaviour
 
         for (int i = 0; i < manager.gameStatus.ChapterBuffs.Count; i++)
         {
-            GameObject temp = Resources.Load<GameObject>("BuffImage");
-            temp = GameObject.Instantiate(temp);
+            GameObject temp = Instantiate(Resources.Load<GameObject>("BuffImage"));
             temp.GetComponent<BuffImage>().SetBuff(manager.gameStatus.ChapterBuffs[i], 0);
             // The first five buff icons go in row 1. The rest go in row 2, which is shown only
             // when it is needed.
@@ -737,7 +736,7 @@ public class ResultPanel : MonoBehaviour
         for (int i = 0; i < 10; i++)
         {
             // Scales the stats card up in ten steps from 0 to 0.9, then snaps it to full size.
-            root.localScale = new Vector3(1, 1, 1) * (float) i / 10;
+            root.localScale = new Vector3(1, 1, 1) * i / 10;
             yield return new WaitForSeconds(0.02f);
         }
         root.localScale = new Vector3(1, 1, 1);

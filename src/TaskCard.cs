@@ -46,7 +46,7 @@ public class TaskCard : MonoBehaviour
     void Advertising()
     {
         // The ad result arrives later through OnAdRes; nothing is paid until it reports success.
-        ADSManager.Instance.ShowRewardAd(CmdConst.AD_Renwufanbei, new System.Action<bool>(OnAdRes));
+        ADSManager.Instance.ShowRewardAd(CmdConst.AD_Renwufanbei, OnAdRes);
     }
     void OnAdRes(bool bRes)
     {

@@ -67,7 +67,7 @@ public class TaskPanel : MonoBehaviour
             if (task.Tab == 1)
             {
                 GameObject card = Instantiate(taskCard, Vector3.zero, Quaternion.identity);
-                if (card.GetComponent<TaskCard>().SetTask(task) == true)
+                if (card.GetComponent<TaskCard>().SetTask(task))
                 {
                     havenew = true;
                 }
@@ -85,8 +85,7 @@ public class TaskPanel : MonoBehaviour
                 if (manager.gameStatus.Tasks[task.ID - 1] == 1)
                 {
                     GameObject card = Instantiate(taskCard, Vector3.zero, Quaternion.identity);
-                    bool b = card.GetComponent<TaskCard>().SetTask(task);
-                    if (b == true)
+                    if (card.GetComponent<TaskCard>().SetTask(task))
                     {
                         havenew = true;
                     }
