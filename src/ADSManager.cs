@@ -39,12 +39,12 @@ public class ADSManager : BaseManager<ADSManager>
         EventManager.Instance.AddEventListener<bool>(CmdConst.AdClose, OnCloseAd);
         // The first ad load starts from the init callback, so nothing is requested before the SDK
         // is initialized.
-        Pangle.InitializeSDK(callbackmethod);
+        Pangle.InitializeSDK(OnInitialized);
     }
 
     private System.Action<bool> _callBack;
 
-    private static void callbackmethod(bool success, string message)
+    private static void OnInitialized(bool success, string message)
     {
         Debug.Log("```````初始化广告模块``````" + success + "-----" + message);
 
@@ -74,10 +74,10 @@ public class ADSManager : BaseManager<ADSManager>
 
     }
     /// <summary>
-    /// strParam is the event key: the reward result is dispatched under it, with false at once when
+    /// key is the event key: the reward result is dispatched under it, with false at once when
     /// no ad is ready, and then a new ad is asked for.
     /// </summary>
-    public void ShowRewardAd(string strParam)
+    public void ShowRewardAd(string key)
     {
         if (rewardVideoAd == null)
         {
@@ -89,20 +89,20 @@ public class ADSManager : BaseManager<ADSManager>
                 _callBack.Invoke(false);
                 _callBack = null;
             }
-            EventManager.Instance.DispatchEvent<bool>(strParam, false);
+            EventManager.Instance.DispatchEvent<bool>(key, false);
             LoadRewardVideoAd();
             return;
         }
-        _adKey = strParam;
+        _adKey = key;
         rewardVideoAd.ShowRewardVideoAd();
 
-        AppLogManager.Instance.BIOnAdButton(strParam);
+        AppLogManager.Instance.BIOnAdButton(key);
     }
-    public void ShowRewardAd(string strParam, System.Action<bool> callback)
+    public void ShowRewardAd(string key, System.Action<bool> callback)
     {
         // Replaces any callback still waiting, so only the latest caller gets the result.
         _callBack = callback;
-        ShowRewardAd(strParam);
+        ShowRewardAd(key);
     }
     private void OnLoadRewardAd(string key, bool success, RewardVideoAd rewardAd)
     {

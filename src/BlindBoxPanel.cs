@@ -22,7 +22,7 @@ public class BlindBoxPanel : MonoBehaviour
     FreeGoldPanel freeGoldPanel;
     Text jinbi;
     Text gold;
-    Text name;
+    Text shirtName;
     Text up;
     GameObject imgNew;
     GameObject[] btn;
@@ -70,7 +70,7 @@ public class BlindBoxPanel : MonoBehaviour
             btn[2] = transform.Find("Panel3").Find("Button3").gameObject;
             jinbi = transform.Find("Panel1").Find("jinbi").Find("Text").GetComponent<Text>();
             gold = transform.Find("Panel3").Find("Gold").GetComponent<Text>();
-            name = transform.Find("Panel3").Find("Text").GetComponent<Text>();
+            shirtName = transform.Find("Panel3").Find("Text").GetComponent<Text>();
             up = transform.Find("Panel2").Find("Image").Find("up").GetComponent<Text>();
             imgNew = transform.Find("Panel3").Find("new").gameObject;
 
@@ -199,7 +199,7 @@ public class BlindBoxPanel : MonoBehaviour
                     if(k == n)
                     {
                         shirt = manager.shirtList.shirts[i];
-                        name.text = manager.shirtList.shirts[i].Name;
+                        shirtName.text = manager.shirtList.shirts[i].Name;
 
                         // A state above 1 means already owned, so the duplicate is paid out as 100
                         // gold and only the close button is shown.
@@ -254,7 +254,7 @@ public class BlindBoxPanel : MonoBehaviour
                     if(k == n)
                     {
                         shirt = manager.shirtList.shirts[i];
-                        name.text = manager.shirtList.shirts[i].Name;
+                        shirtName.text = manager.shirtList.shirts[i].Name;
 
                         // Duplicate quality-1 outfit pays 300 gold.
                         if(manager.gameStatus.Shirts[i] > 1)
@@ -305,7 +305,7 @@ public class BlindBoxPanel : MonoBehaviour
                     if(k == n)
                     {
                         shirt = manager.shirtList.shirts[i];
-                        name.text = shirt.Name;
+                        shirtName.text = shirt.Name;
 
                         // Duplicate quality-2 outfit pays 500 gold.
                         if(manager.gameStatus.Shirts[i] > 1)

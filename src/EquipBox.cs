@@ -44,14 +44,14 @@ public class EquipBox : MonoBehaviour
     /// Ball version. Ball IDs start at 2000, so ID 2003 maps to index 3 of ballIcon, ballModels and
     /// gameStatus.Balls. All three must stay in the same order.
     /// </summary>
-    public void SetBox(EquipStyle q, Text[] t, Button btn, GameObject[] o)
+    public void SetBox(EquipStyle style, Text[] texts, Button btn, GameObject[] models)
     {
         Init();
-        ballModels = o;
-        text = t;
+        ballModels = models;
+        text = texts;
         btnSelect = btn;
         mode = 0;
-        equip = q;
+        equip = style;
 
         int state = manager.gameStatus.Balls[equip.ID - 2000];
 
@@ -116,12 +116,12 @@ public class EquipBox : MonoBehaviour
     /// Hair version. Hair IDs start at 1000, so ID 1002 maps to hairIcon[2] and
     /// gameStatus.Hairs[2].
     /// </summary>
-    public void SetBox(EquipStyle q, Text[] t, Button btn, Hair o)
+    public void SetBox(EquipStyle style, Text[] texts, Button btn, Hair hair)
     {
         Init();
-        bodyHair = o;
-        text = t;
-        equip = q;
+        bodyHair = hair;
+        text = texts;
+        equip = style;
         icon.sprite = hairIcon[equip.ID - 1000];
         btnSelect = btn;
         mode = 1;
@@ -183,15 +183,15 @@ public class EquipBox : MonoBehaviour
     /// Shirt version. Shirt IDs index shirtIcon and gameStatus.Shirts directly, with no offset.
     /// shirtInfo is used instead of equip, so Update never refreshes shirt cells.
     /// </summary>
-    public void SetBox(ShirtInfo q, Text[] t, Button btn, Role r)
+    public void SetBox(ShirtInfo info, Text[] texts, Button btn, Role model)
     {
         Init();
-        role = r;
-        text = t;
+        role = model;
+        text = texts;
         btnSelect = btn;
         mode = 2;
 
-        shirtInfo = q;
+        shirtInfo = info;
 
         icon.sprite = shirtIcon[shirtInfo.ID];
         int state = manager.gameStatus.Shirts[shirtInfo.ID];

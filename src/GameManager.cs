@@ -89,14 +89,14 @@ public class GameManager : MonoBehaviour {
     public int[] shirtCount;
 
     [HideInInspector]
-    public bool fristOnLine;
+    public bool firstOnLine;
     OfflinePrizePanel offlinePrizePanel;//离线奖励
     float Power;
 
     [HideInInspector]
     public StartPanel startPanel;//开始界面
     ResultPanel resultPanel;//结算界面
-    float fpsByDeltatime = 1.5f;
+    float fpsInterval = 1.5f;
 
     GameObject balls;//生成球树节点
     Helper helper;
@@ -113,7 +113,7 @@ public class GameManager : MonoBehaviour {
     public GameObject canvas;
 
 
-    private int i = 0;//自定义变量
+    private int ballCount = 0;
     //设定这个变量是为了定义累加时间
     private float passedTime = 0.0f;  //自定义变量
     private int frameCount;//帧计数器
@@ -355,14 +355,14 @@ public class GameManager : MonoBehaviour {
             return null;
         }
         // Running counter used only to give each ball a unique name.
-        i++;
+        ballCount++;
         GameObject tempObj = Instantiate(Resources.Load<GameObject>("Ball"));
         tempObj.transform.parent = balls.transform;
         tempObj.transform.position = pos;
         // Ball size follows the player's bigBall property on all three axes.
         tempObj.transform.localScale = new Vector3(player.playerProperty.bigBall, player.playerProperty.bigBall, player.playerProperty.bigBall);
         tempObj.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, -1);
-        tempObj.name = i.ToString();
+        tempObj.name = ballCount.ToString();
         // Fixed physics layer 6 for balls.
         tempObj.layer = 6;
         tempObj.GetComponent<Ball>().type = type;
@@ -390,7 +390,7 @@ public class GameManager : MonoBehaviour {
         frameCount++;
         passedTime += Time.deltaTime;
         // Reports the average over each 1.5 second window; 90 frames in 1.5 s show 60.0.
-        if(passedTime >= fpsByDeltatime) {
+        if(passedTime >= fpsInterval) {
             realtimeFPS = frameCount / passedTime;
             DebugLog("FPS:  " + realtimeFPS.ToString("f1"));
             passedTime = 0;
@@ -501,16 +501,16 @@ public class GameManager : MonoBehaviour {
         Debug.Log("LoadGame...");
         if(File.Exists(Application.persistentDataPath + "/GameStatus.json")) {
             
-        fristOnLine = false;
+        firstOnLine = false;
             gameStatus = new GameStatus();
             gameStatus.ChapterBuffs = new List<BuffType>();
             sceneBuffs = new List<BuffType>();
-            StreamReader sr0 = new StreamReader(Application.persistentDataPath + "/GameStatus.json", Encoding.UTF8);
-            gameStatus = JsonUtility.FromJson<GameStatus>(sr0.ReadToEnd());
+            StreamReader reader = new StreamReader(Application.persistentDataPath + "/GameStatus.json", Encoding.UTF8);
+            gameStatus = JsonUtility.FromJson<GameStatus>(reader.ReadToEnd());
 
             currentStage = GetStage(gameStatus.ChapterID, gameStatus.SceneID);
 
-            sr0.Close();
+            reader.Close();
             if(gameStatus.VsList ==null) {
                 gameStatus.VsList = new VsInfo[10];
                 for(int i = 0; i < gameStatus.VsList.Length; i++) gameStatus.VsList[i] = new VsInfo();
@@ -544,7 +544,7 @@ public class GameManager : MonoBehaviour {
             }
         }
         else {
-            fristOnLine = true;
+            firstOnLine = true;
             gameStatus = new GameStatus();
             gameStatus.VsList = new VsInfo[10];
             for(int i = 0; i < gameStatus.VsList.Length; i++) gameStatus.VsList[i] = new VsInfo();

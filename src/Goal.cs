@@ -32,8 +32,8 @@ public class Goal : MonoBehaviour {
             pos = new Vector2(pos.x, Screen.height - pos.y);
             // Image grows to full size by position 1 and holds; at 0.008 per OnGUI call it is
             // removed after passing 1.5.
-            float midVar = Mathf.Min(imgPos[i], 1.0f);
-            GUI.DrawTexture(new Rect(pos.x - Screen.width * 0.15f*midVar, pos.y - Screen.width * 0.05f*midVar, Screen.width * 0.3f*midVar, Screen.width * 0.1f*midVar), img);
+            float scale = Mathf.Min(imgPos[i], 1.0f);
+            GUI.DrawTexture(new Rect(pos.x - Screen.width * 0.15f*scale, pos.y - Screen.width * 0.05f*scale, Screen.width * 0.3f*scale, Screen.width * 0.1f*scale), img);
             imgPos[i] += 0.008f;
         }
         // Removing while looping skips the next element, which is then removed on a later pass.

@@ -63,9 +63,9 @@ public class OfflinePrizePanel : MonoBehaviour
     public void Show()
     {
         Init();
-        DateTime n = DateTime.Now;
-        DateTime o = new DateTime(manager.gameStatus.Year, manager.gameStatus.Month, manager.gameStatus.Day, manager.gameStatus.Hour, manager.gameStatus.Minute, manager.gameStatus.Second);
-        TimeSpan ts = n - o;
+        DateTime now = DateTime.Now;
+        DateTime saved = new DateTime(manager.gameStatus.Year, manager.gameStatus.Month, manager.gameStatus.Day, manager.gameStatus.Hour, manager.gameStatus.Minute, manager.gameStatus.Second);
+        TimeSpan ts = now - saved;
         if (ts.TotalMinutes > 10)
         {
             if (ts.TotalMinutes > 120)

@@ -11,7 +11,7 @@ public class PlayPanel : MonoBehaviour
     [SerializeField]
     public GameObject uniqueSkillShine;
     GameManager manager;
-    Text oppenentName, playerTeam;
+    Text opponentName, playerTeam;
     Image image1, image2;
     Transform tip;
     Image flag2, flag1;
@@ -26,7 +26,7 @@ public class PlayPanel : MonoBehaviour
         transform.Find("Fire").GetComponent<Button>().onClick.AddListener(Fire);
         image1 = transform.Find("Fire").GetComponent<Image>();
         image2 = transform.Find("Fire").Find("Icon").GetComponent<Image>();
-        oppenentName = transform.Find("Team1").GetComponent<Text>();
+        opponentName = transform.Find("Team1").GetComponent<Text>();
         playerTeam = transform.Find("Team0").GetComponent<Text>();
         flag2 = transform.Find("flag2").GetComponent<Image>();
         flag1 = transform.Find("flag1").GetComponent<Image>();
@@ -57,7 +57,7 @@ public class PlayPanel : MonoBehaviour
         pos = (Camera.main.transform.position + pos) / 2;
         uniqueSkillShine.transform.position = pos;
         uniqueSkillShine.SetActive(false);
-        oppenentName.text = manager.currentStage.Team;
+        opponentName.text = manager.currentStage.Team;
         gameObject.SetActive(true);
         // Assumes exactly 16 buff slots; a shorter array throws.
         for (int i = 0; i < 16; i++)

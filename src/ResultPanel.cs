@@ -155,11 +155,11 @@ public class ResultPanel : MonoBehaviour
             int[] buffPool = (int[])manager.GetStage(manager.currentStage.ChapterID, manager.currentStage.SceneID - 1).buffs.Clone();
 
             //construct Buff pool by rarity
-            int[] tmp_buffPool = new int[manager.buffs.buffList.Length];
+            int[] rarityPool = new int[manager.buffs.buffList.Length];
 
             for (int i = 0; i < manager.buffs.buffList.Length; i++)
             {
-                tmp_buffPool[i] = manager.buffs.buffList[i].BuffParam2;
+                rarityPool[i] = manager.buffs.buffList[i].BuffParam2;
             }
 
             //construct current buff map
@@ -169,7 +169,7 @@ public class ResultPanel : MonoBehaviour
                 // (BuffParam2). A buff whose count reaches zero or below is no longer offered. The
                 // last entry is the placeholder for the cards being re-rolled, so it is not counted.
                 // ChapterBuffs values must be valid indexes into buffList.
-                tmp_buffPool[(int)manager.gameStatus.ChapterBuffs[i]]--;
+                rarityPool[(int)manager.gameStatus.ChapterBuffs[i]]--;
             }
 
             // The probe starts at a random slot and walks forward cyclically for at most
@@ -178,7 +178,7 @@ public class ResultPanel : MonoBehaviour
             int id = (int)(Random.value * 100) % buffPool.Length;
             for (int i = 0; i < buffPool.Length; i++)
             {
-                if (buffPool[id] > 0 && tmp_buffPool[id] > 0)
+                if (buffPool[id] > 0 && rarityPool[id] > 0)
                 {
                     buffCard1.SetBuff((BuffType)id);
                     break;
@@ -191,7 +191,7 @@ public class ResultPanel : MonoBehaviour
             {
                 // Excludes the type already on card 1, so cards 1 and 2 differ whenever a distinct
                 // eligible buff exists. Card 1's type is read after it was set above.
-                if (buffPool[id] > 0 && id != (int)buffCard1.type && tmp_buffPool[id] > 0)
+                if (buffPool[id] > 0 && id != (int)buffCard1.type && rarityPool[id] > 0)
                 {
                     buffCard2.SetBuff((BuffType)id);
                     break;
@@ -203,7 +203,7 @@ public class ResultPanel : MonoBehaviour
             {
                 // Card 3 must differ from both earlier cards. Its starting index uses a different
                 // multiplier (300) so the three probes rarely begin at the same slot.
-                if (buffPool[id] > 0 && id != (int)buffCard1.type && id != (int)buffCard2.type && tmp_buffPool[id] > 0)
+                if (buffPool[id] > 0 && id != (int)buffCard1.type && id != (int)buffCard2.type && rarityPool[id] > 0)
                 {
                     buffCard3.SetBuff((BuffType)id);
                     break;
@@ -421,23 +421,23 @@ public class ResultPanel : MonoBehaviour
 
 
             //construct Buff pool by rarity
-            int[] tmp_buffPool = new int[manager.buffs.buffList.Length];
+            int[] rarityPool = new int[manager.buffs.buffList.Length];
 
             for (int i = 0; i < manager.buffs.buffList.Length; i++)
             {
-                tmp_buffPool[i] = manager.buffs.buffList[i].BuffParam2;
+                rarityPool[i] = manager.buffs.buffList[i].BuffParam2;
             }
 
             //construct current buff map
             for (int i = 0; i < manager.gameStatus.ChapterBuffs.Count; i++)
             {
-                tmp_buffPool[(int)manager.gameStatus.ChapterBuffs[i]]--;
+                rarityPool[(int)manager.gameStatus.ChapterBuffs[i]]--;
             }
 
             int id = (int)(Random.value * 100) % buffPool.Length;
             for(int i=0;i< buffPool.Length;i++)
             {
-                if(buffPool[id] > 0 && tmp_buffPool[id] > 0)
+                if(buffPool[id] > 0 && rarityPool[id] > 0)
                 {
                     buffCard1.SetBuff((BuffType)id);
                     break;
@@ -448,7 +448,7 @@ public class ResultPanel : MonoBehaviour
             id = (int)(Random.value * 200) % buffPool.Length;
             for (int i = 0; i < buffPool.Length; i++)
             {
-                if (buffPool[id] > 0 && id != (int)buffCard1.type && tmp_buffPool[id] > 0)
+                if (buffPool[id] > 0 && id != (int)buffCard1.type && rarityPool[id] > 0)
                 {
                     buffCard2.SetBuff((BuffType)id);
                     break;
@@ -458,7 +458,7 @@ public class ResultPanel : MonoBehaviour
             id = (int)(Random.value * 300) % buffPool.Length;
             for (int i = 0; i < buffPool.Length; i++)
             {
-                if (buffPool[id] > 0 && id != (int)buffCard1.type && id != (int)buffCard2.type && tmp_buffPool[id] > 0)
+                if (buffPool[id] > 0 && id != (int)buffCard1.type && id != (int)buffCard2.type && rarityPool[id] > 0)
                 {
                     buffCard3.SetBuff((BuffType)id);
                     break;
@@ -628,20 +628,20 @@ public class ResultPanel : MonoBehaviour
         manager.sceneBuffs.Clear();
 
 
-        Transform b = jiesuan.transform.Find("Buff").Find("2");
-        Transform a = jiesuan.transform.Find("Buff").Find("1");
+        Transform row2 = jiesuan.transform.Find("Buff").Find("2");
+        Transform row1 = jiesuan.transform.Find("Buff").Find("1");
         // Destroy takes effect at the end of the frame, so childCount stays stable while this loop
         // runs. Old icons are gone before the new ones become visible.
-        for(int i = 0; i < a.childCount; i++)
+        for(int i = 0; i < row1.childCount; i++)
         {
-            Destroy(a.GetChild(i).gameObject);
+            Destroy(row1.GetChild(i).gameObject);
         }
         
-        for (int i = 0; i < b.childCount; i++)
+        for (int i = 0; i < row2.childCount; i++)
         {
-            Destroy(b.GetChild(i).gameObject);
+            Destroy(row2.GetChild(i).gameObject);
         }
-        b.gameObject.SetActive(false);
+        row2.gameObject.SetActive(false);
 
         for (int i = 0; i < manager.gameStatus.ChapterBuffs.Count; i++)
         {
@@ -651,12 +651,12 @@ public class ResultPanel : MonoBehaviour
             // when it is needed.
             if (i < 5)
             {
-                temp.transform.parent = a;
+                temp.transform.parent = row1;
             }
             else
             {
-                b.gameObject.SetActive(true);
-                temp.transform.parent = b;
+                row2.gameObject.SetActive(true);
+                temp.transform.parent = row2;
             }
             // Sets both localPosition and localScale to (1,1,1). Parenting through .parent keeps
             // world space, so these local values are reapplied afterwards.

@@ -21,7 +21,7 @@ public class StartPanel : MonoBehaviour
     private ShirtPanel shirtPanel;
     private BlindBoxPanel blindBoxPanel;
     private Transform upLevel;
-    private GoldPanel unique;
+    private GoldPanel tip;
     void Start()
     {
         manager = GameObject.Find("GameManager").GetComponent<GameManager>();
@@ -52,17 +52,17 @@ public class StartPanel : MonoBehaviour
         slider = transform.Find("board").Find("Slider").GetComponent<Slider>();
         freeGoldPanel = GameObject.Find("Canvas").transform.Find("FreeGoldPanel").GetComponent<FreeGoldPanel>();
 
-        unique = GameObject.Find("Canvas").transform.Find("Text").GetComponent<GoldPanel>();
+        tip = GameObject.Find("Canvas").transform.Find("Text").GetComponent<GoldPanel>();
         // The tip text starts hidden and is shown only through Show on demand.
-        unique.gameObject.SetActive(false);
+        tip.gameObject.SetActive(false);
     }
     void Unique()
     {
-        unique.Show("敬请期待！");
+        tip.Show("敬请期待！");
     }
     public void Tips(string s)
     {
-        unique.Show(s);
+        tip.Show(s);
     }
 
     void Task()
@@ -137,10 +137,10 @@ public class StartPanel : MonoBehaviour
         }
         UpdatePlayerTeam();
         //刚上线自动开始游戏
-        if (manager.fristOnLine)
+        if (manager.firstOnLine)
         {
             OnStartButtonClick();
-            manager.fristOnLine = false;
+            manager.firstOnLine = false;
         }
         // Stages with JingXi of 1000 or more open that panel on top of the menu.
         if (manager.currentStage.JingXi >= 1000)

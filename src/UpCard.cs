@@ -31,7 +31,7 @@ public class UpCard : MonoBehaviour
     /// Rewarded-ad result: on success grants one level of the card's stat for free and saves; a
     /// failed or skipped ad changes nothing.
     /// </summary>
-    private void OnAdRrsult(bool bRes)
+    private void OnAdResult(bool bRes)
     {
         if (bRes)
         {
@@ -101,7 +101,7 @@ public class UpCard : MonoBehaviour
                 // taken.
                 if (manager.gameStatus.Gold + 1000 >= manager.growthList.growth[manager.gameStatus.ShootSpeedUpLevel - 1].ShootSpeedUpCost)
                 {
-                    ADSManager.Instance.ShowRewardAd(_adKey, OnAdRrsult);
+                    ADSManager.Instance.ShowRewardAd(_adKey, OnAdResult);
                 }
                 else
                 {
@@ -123,7 +123,7 @@ public class UpCard : MonoBehaviour
             {
                 if (manager.gameStatus.Gold + 1000 >= manager.growthList.growth[manager.gameStatus.MoveSpeedUpLevel - 1].MoveSpeedUpCost)
                 {
-                    ADSManager.Instance.ShowRewardAd(_adKey, OnAdRrsult);
+                    ADSManager.Instance.ShowRewardAd(_adKey, OnAdResult);
                 }
                 else
                 {
@@ -151,7 +151,7 @@ public class UpCard : MonoBehaviour
             {
                 if (manager.gameStatus.Gold + 1000 >= manager.growthList.growth[manager.gameStatus.UniqueSkillLevel - 1].UniqueSkillCost)
                 {
-                    ADSManager.Instance.ShowRewardAd(_adKey, OnAdRrsult);
+                    ADSManager.Instance.ShowRewardAd(_adKey, OnAdResult);
                 }
                 else
                 {

@@ -15,7 +15,7 @@ public class VsPanel : MonoBehaviour
     private Text text4;
     private Image flag1;
     private Image flag2;
-    private float dirButton;
+    private float dir;
     private Transform board;
 
     // Use this for initialization
@@ -36,7 +36,7 @@ public class VsPanel : MonoBehaviour
             flag2 = transform.Find("flag2").GetComponent<Image>();
             board = transform.Find("Image");
             // Per-fixed-step scale change for the pulsing board.
-            dirButton = 0.003f;
+            dir = 0.003f;
         }
     }
 
@@ -82,10 +82,10 @@ public class VsPanel : MonoBehaviour
     void FixedUpdate()
     {
         Init();
-        board.localScale += new Vector3(dirButton, dirButton, dirButton);
+        board.localScale += new Vector3(dir, dir, dir);
         if (board.localScale.x > 1.1f || board.localScale.x < 1.0f)
         {
-            dirButton = -dirButton;
+            dir = -dir;
         }
     }
 
